@@ -1,0 +1,33 @@
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    /// <summary>
+    /// Builds the channel to the application server. The contract requires a session, so the
+    /// channel is net.tcp, to the endpoint named after the contract less its leading I.
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        private readonly ChannelFactory<T> factory;
+
+        /// <summary>
+        /// valueA is the server's host and valueB its port.
+        /// </summary>
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            string address = "net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name.Substring(1);
+            this.factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress(address));
+        }
+
+        /// <summary>
+        /// A new channel of the factory.
+        /// </summary>
+        public T Channel
+        {
+            get
+            {
+                return this.factory.CreateChannel();
+            }
+        }
+    }
+}
