@@ -51,9 +51,9 @@ namespace AppServer
         }
 
         /// <summary>
-        /// The records of a provider; an unknown provider is a fault.
+        /// A copy of the records of a provider, taken under the lock; an unknown provider is a fault.
         /// </summary>
-        private static List<object> Provider(string ProviderName)
+        private static object[] Provider(string ProviderName)
         {
             lock (records)
             {
@@ -62,7 +62,7 @@ namespace AppServer
                 {
                     throw new FaultException("Proveedor desconocido: " + ProviderName);
                 }
-                return held;
+                return held.ToArray();
             }
         }
 
@@ -108,7 +108,7 @@ namespace AppServer
         public object AS_GetParams(string ProviderName, ref object OwnerData)
         {
             Log("AS_GetParams", ProviderName, OwnerData);
-            return ProviderName + ": " + Provider(ProviderName).Count + " records";
+            return ProviderName + ": " + Provider(ProviderName).Length + " records";
         }
 
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
