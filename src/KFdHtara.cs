@@ -309,7 +309,8 @@ namespace KFdHtaraBD
         #endregion
         #region methodsIKFdHtara
         /// <summary>
-        /// Returns the service result. Result 1 is treated as a failed login by InicializaServer.
+        /// Returns the service result. Result 1 is treated as a failed login by InicializaServer;
+        /// a communication error or a timeout also returns 1, with the transport's message.
         /// The input is kept for later reconnects even if the call fails.
         /// </summary>
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
@@ -333,13 +334,13 @@ namespace KFdHtaraBD
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException te)
             {
                 p_data_out = 0;
                 p_txtError = te.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
@@ -623,7 +624,11 @@ namespace KFdHtaraBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // A new channel replaces the old one; the previous channel is not closed here.
+            // A new channel replaces the old one; the previous channel is aborted, as it may be faulted.
+            if (this.com != null)
+            {
+                ((ICommunicationObject)this.com).Abort();
+            }
             this.com = new ServiceWrapper<IKFdHtaraWCF>(valueA, valueB).Channel;
         }
 

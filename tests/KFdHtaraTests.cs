@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using AppServer;
@@ -71,6 +72,10 @@ namespace KFdHtaraBD.Tests
             string error;
             Assert.Equal(1, this.server.ProgramLogin(new object[] { "", "" }, out refused, out error));
             Assert.Equal("Usuario no valido", error);
+
+            this.host.Close();
+            Assert.Equal(1, this.server.ProgramLogin(new object[] { "ana", "clave" }, out refused, out error));
+            Assert.False(string.IsNullOrEmpty(error));
         }
 
         [Fact]
@@ -201,6 +206,7 @@ namespace KFdHtaraBD.Tests
         {
             this.Login("ana");
             IAppServer provider = this.Provider("bancos");
+            ICommunicationObject dropped = (ICommunicationObject)typeof(KFdHtara).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this.server);
             this.Restart();
             int recsOut;
             object parameters = DBNull.Value;
@@ -210,6 +216,7 @@ namespace KFdHtaraBD.Tests
             string error;
             Assert.Equal(0, this.server.EjecutarSQL(new object[] { "SELECT 2" }, out dataOut, out error));
             Assert.Equal(new object[] { "ana", null, "SELECT 2" }, (object[])dataOut);
+            Assert.Equal(CommunicationState.Closed, dropped.State);
 
             this.Restart();
             Assert.Equal(0, this.server.EjecutarSQL(new object[] { "SELECT 3" }, out dataOut, out error));
