@@ -9,7 +9,7 @@ namespace KFdHtaraBD
     [ComVisible(true), Guid("5DC06DFA-0D58-4431-9D50-40F996EE9B44")]
     public interface IKFdHtara
     {
-         void Set_Appserver(string valueA, string valueB);
+         void Set_Appserver(string host, string port);
          int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
          int Generic(object pDataIN, out object pDataOUT);
          System.DateTime BuscarFechaServidor();

@@ -39,8 +39,8 @@ namespace KFdHtaraBD
         /// Endpoint arguments from the last Set_Appserver call, kept so InicializaServer can
         /// rebuild the channel.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         #region methodsIAppServer
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -613,23 +613,23 @@ namespace KFdHtaraBD
         //metodos-----------------------------------------------------
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);                
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // A new channel replaces the old one; the previous channel is aborted, as it may be faulted.
             if (this.com != null)
             {
                 ((ICommunicationObject)this.com).Abort();
             }
-            this.com = new ServiceWrapper<IKFdHtaraWCF>(valueA, valueB).Channel;
+            this.com = new ServiceWrapper<IKFdHtaraWCF>(host, port).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

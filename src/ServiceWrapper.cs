@@ -11,11 +11,11 @@ namespace KactusDiscovery
         private readonly ChannelFactory<T> factory;
 
         /// <summary>
-        /// valueA is the server's host and valueB its port.
+        /// host is the server's name or address and port its port.
         /// </summary>
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
-            string address = "net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name.Substring(1);
+            string address = "net.tcp://" + host + ":" + port + "/" + typeof(T).Name.Substring(1);
             this.factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress(address));
         }
 
