@@ -323,7 +323,7 @@ namespace KFdHtaraBD
                 Object[] pObjData = (Object[])p_data_in;
                 Object[] pObjOUT = null;
                 int Result = this.com.ProgramLogin(pObjData, out pObjOUT, out p_txtError);
-                p_data_out = (Object)pObjOUT;
+                p_data_out = pObjOUT;
                 return Result;
             }
             catch (FaultException fe)
@@ -375,7 +375,7 @@ namespace KFdHtaraBD
             {
                 Object[] pObjDataOUT = null;
                 int Result = this.com.Generic(pObjDataIN, out pObjDataOUT);
-                pDataOUT = (Object)pObjDataOUT;
+                pDataOUT = pObjDataOUT;
                 return Result;
             }
             catch (FaultException fe)
@@ -472,7 +472,7 @@ namespace KFdHtaraBD
                 Object[] pObjArrPrograma = (Object[])pArrPrograma;
                 Object[] pObjDataOUT;
                 this.com.BuscarPathProgramaArreglo(pObjArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pObjDataOUT);
-                pDataOUT = (Object)pObjDataOUT;
+                pDataOUT = pObjDataOUT;
             }
             catch (FaultException fe)
             {
@@ -575,7 +575,7 @@ namespace KFdHtaraBD
                 pObjData = (Object[])pDataIN;
                 object[] pObjDataOUT;
                 Result = this.com.EjecutarSQL(pObjData, out pObjDataOUT, out pStError);
-                pDataOUT = (Object)pObjDataOUT;
+                pDataOUT = pObjDataOUT;
                 return Result;
             }
             catch (FaultException fe)
@@ -589,7 +589,7 @@ namespace KFdHtaraBD
                 int Result2;
                 object[] pObjDataOUT2;
                 Result2 = this.com.EjecutarSQL(pObjData, out pObjDataOUT2, out pStError);
-                pDataOUT = (Object)pObjDataOUT2;
+                pDataOUT = pObjDataOUT2;
                 return Result2;
             }
             catch (TimeoutException te)
@@ -599,7 +599,7 @@ namespace KFdHtaraBD
                 int Result3;
                 object[] pObjDataOUT3;
                 Result3 = this.com.EjecutarSQL(pObjData, out pObjDataOUT3, out pStError);
-                pDataOUT = (Object)pObjDataOUT3;
+                pDataOUT = pObjDataOUT3;
                 return Result3;
             }
             catch (Exception e)
@@ -651,7 +651,7 @@ namespace KFdHtaraBD
                 }
                 else
                 {
-                    ((ICommunicationObject)((IClientChannel)this.com)).Close();
+                    ((IClientChannel)this.com).Close();
                 }
             }
         }
