@@ -171,11 +171,9 @@ namespace KFdHtaraBD
                 ObjParams = new object[1];
                 ObjParams[0] = "";
             }
-            System.Object complexResult;
             try
             {
-                complexResult = this.com.AS_DataRequest(ProviderName, ObjParams);
-                return complexResult;
+                return this.com.AS_DataRequest(ProviderName, ObjParams);
             }
             catch (System.ServiceModel.FaultException fe)
             {
@@ -184,8 +182,7 @@ namespace KFdHtaraBD
             catch (System.ServiceModel.CommunicationException e)
             {
                 InicializaServer();
-                complexResult = this.com.AS_DataRequest(ProviderName, ObjParams);
-                return complexResult;
+                return this.com.AS_DataRequest(ProviderName, ObjParams);
             }
             catch (System.TimeoutException te)
             {
@@ -199,11 +196,9 @@ namespace KFdHtaraBD
 
         public object AS_GetProviderNames()
         {
-            System.Object complexResult;
             try
             {
-                complexResult = this.com.AS_GetProviderNames();
-                return complexResult;
+                return this.com.AS_GetProviderNames();
             }
             catch (System.ServiceModel.FaultException fe)
             {
@@ -212,8 +207,7 @@ namespace KFdHtaraBD
             catch (System.ServiceModel.CommunicationException e)
             {
                 InicializaServer();
-                complexResult = this.com.AS_GetProviderNames();
-                return complexResult;
+                return this.com.AS_GetProviderNames();
             }
             catch (System.TimeoutException te)
             {
@@ -227,11 +221,9 @@ namespace KFdHtaraBD
 
         public object AS_GetParams(string ProviderName, ref object OwnerData)
         {
-            System.Object complexResult;
             try
             {
-                complexResult = this.com.AS_GetParams(ProviderName, ref OwnerData);
-                return complexResult;
+                return this.com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException fe)
             {
@@ -240,8 +232,7 @@ namespace KFdHtaraBD
             catch (System.ServiceModel.CommunicationException e)
             {
                 InicializaServer();
-                complexResult = this.com.AS_GetParams(ProviderName, ref OwnerData);
-                return complexResult;
+                return this.com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.TimeoutException te)
             {
@@ -255,11 +246,9 @@ namespace KFdHtaraBD
 
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
         {
-            System.Object complexResult;
             try
             {
-                complexResult = this.com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return complexResult;
+                return this.com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException fe)
             {
@@ -268,8 +257,7 @@ namespace KFdHtaraBD
             catch (System.ServiceModel.CommunicationException e)
             {
                 InicializaServer();
-                complexResult = this.com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return complexResult;
+                return this.com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.TimeoutException te)
             {
@@ -405,8 +393,7 @@ namespace KFdHtaraBD
         {
             try
             {
-                DateTime FechaServidor = this.com.BuscarFechaServidor();
-                return FechaServidor;
+                return this.com.BuscarFechaServidor();
             }
             catch (FaultException fe)
             {
@@ -502,8 +489,7 @@ namespace KFdHtaraBD
             try
             {
                 Object[] pObjDataIN = (Object[])pDataIN;
-                int Result = this.com.GenerarRMT(pObjDataIN);
-                return Result;
+                return this.com.GenerarRMT(pObjDataIN);
             }
             catch (FaultException fe)
             {
@@ -586,21 +572,19 @@ namespace KFdHtaraBD
             {
                 InicializaServer();
                 pObjData = (Object[])pDataIN;
-                int Result2;
-                object[] pObjDataOUT2;
-                Result2 = this.com.EjecutarSQL(pObjData, out pObjDataOUT2, out pStError);
-                pDataOUT = pObjDataOUT2;
-                return Result2;
+                object[] pObjDataOUT;
+                Result = this.com.EjecutarSQL(pObjData, out pObjDataOUT, out pStError);
+                pDataOUT = pObjDataOUT;
+                return Result;
             }
             catch (TimeoutException te)
             {
                 InicializaServer();
                 pObjData = (Object[])pDataIN;
-                int Result3;
-                object[] pObjDataOUT3;
-                Result3 = this.com.EjecutarSQL(pObjData, out pObjDataOUT3, out pStError);
-                pDataOUT = pObjDataOUT3;
-                return Result3;
+                object[] pObjDataOUT;
+                Result = this.com.EjecutarSQL(pObjData, out pObjDataOUT, out pStError);
+                pDataOUT = pObjDataOUT;
+                return Result;
             }
             catch (Exception e)
             {
